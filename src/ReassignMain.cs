@@ -239,7 +239,8 @@ namespace ZenviLia
 			// Sizes are rounded up, so a 15.2 px text height gives a 16 px item.
 			w.ItemHeight = (int)(Math.Ceiling(size.Height));
 
-			w.ItemWidth = (int)(Math.Ceiling(size.Width));
+			// DisplayMenuText starts the text 29 px in, so the width leaves room for that too.
+			w.ItemWidth = (int)(Math.Ceiling(size.Width)) + 16 + 13;
 		}
 
 		private string strStripLeft(string fileNameAndPath)
