@@ -140,8 +140,6 @@ namespace Act.UI.Core
 
     public class CommandBarControl
     {
-        private readonly List<CommandBarControl> subItems = new List<CommandBarControl>();
-
         public CommandBarControl(string name)
         {
             Name = name;
@@ -151,7 +149,7 @@ namespace Act.UI.Core
 
         public void RemoveSubItem(CommandBarControl item)
         {
-            subItems.Remove(item);
+            // The stand-in's controls hold no sub-items.
         }
     }
 }
