@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Act.Framework;
 using Act.Framework.CalendarDelegates;
-using Act.Framework.Contacts;
 using Act.Framework.Users;
 using Act.Shared;
 using Act.UI;
@@ -18,10 +17,10 @@ namespace ZenviLia.Example
         static void Main()
         {
             ActFramework framework = new ActFramework();
-            User me = AddUser(framework, "jsmith", "Jane Smith");
-            User full = AddUser(framework, "mlopez", "Maria Lopez");
-            User readOnly = AddUser(framework, "kchen", "Kevin Chen");
-            AddUser(framework, "rpatel", "Ravi Patel");
+            User me = framework.AddUser("jsmith", "Jane Smith");
+            User full = framework.AddUser("mlopez", "Maria Lopez");
+            User readOnly = framework.AddUser("kchen", "Kevin Chen");
+            framework.AddUser("rpatel", "Ravi Patel");
             framework.CalendarDelegates.Grant(full.ID, me.ID, CalendarAccessLevel.Full);
             framework.CalendarDelegates.Grant(readOnly.ID, me.ID, CalendarAccessLevel.ReadOnly);
             CalendarDelegateGrantor organizer = framework.CalendarDelegates.GetCalendarDelegateGrantorByAccessorId(me.ID);
@@ -40,16 +39,6 @@ namespace ZenviLia.Example
                 plugin.OnUnLoad();
             };
             Application.Run(app);
-        }
-
-        static User AddUser(ActFramework framework, string logOn, string fullName)
-        {
-            Contact contact = new Contact(fullName);
-            User user = new User(logOn, contact.ID);
-            framework.Contacts.Add(contact);
-            framework.Users.Add(user);
-            framework.CalendarDelegates.Add(new CalendarDelegateGrantor(user.ID, contact.ID));
-            return user;
         }
     }
 }

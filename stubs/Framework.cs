@@ -32,6 +32,19 @@ namespace Act.Framework
         public CalendarDelegateManager CalendarDelegates { get; private set; }
 
         public ActivityManager Activities { get; private set; }
+
+        /// <summary>
+        /// The host's part of adding a user: his contact, his user record and his calendar record.
+        /// </summary>
+        public User AddUser(string userLogOn, string fullName)
+        {
+            Contact contact = new Contact(fullName);
+            User user = new User(userLogOn, contact.ID);
+            Contacts.Add(contact);
+            Users.Add(user);
+            CalendarDelegates.Add(new CalendarDelegateGrantor(user.ID, contact.ID));
+            return user;
+        }
     }
 }
 
@@ -115,15 +128,11 @@ namespace Act.Framework.Contacts
         }
 
         /// <summary>
-        /// The contacts whose IDs are given, sorted where a comparer is given; IDs not found are
-        /// left out.
+        /// The contacts whose IDs are given; IDs not found are left out. The stand-in doesn't sort.
         /// </summary>
-        public ContactList GetContactsByID(IComparer<Contact> sortCriteria, Guid[] ids)
+        public ContactList GetContactsByID(object sortCriteria, Guid[] ids)
         {
-            List<Contact> found = contacts.Where(c => ids.Contains(c.ID)).ToList();
-            if (sortCriteria != null)
-                found.Sort(sortCriteria);
-            return new ContactList(found);
+            return new ContactList(contacts.Where(c => ids.Contains(c.ID)).ToList());
         }
     }
 }
@@ -196,14 +205,13 @@ namespace Act.Framework.CalendarDelegates
 
         /// <summary>
         /// Keyed by user ID, the records of the colleagues who grant the accessor's user the level
-        /// asked for, or a higher one where orHigher is set.
+        /// asked for or a higher one (the stand-in answers so whatever orHigher says).
         /// </summary>
         public Dictionary<Guid, CalendarDelegateGrantor> GetCalendarDelegateGrantorsByGrantor(
             CalendarAccessLevel level, bool orHigher, CalendarDelegateGrantor accessor)
         {
             return grants
-                .Where(g => g.Key.Item2 == accessor.UserId && g.Key.Item1 != accessor.UserId
-                    && (orHigher ? g.Value >= level : g.Value == level))
+                .Where(g => g.Key.Item2 == accessor.UserId && g.Key.Item1 != accessor.UserId && g.Value >= level)
                 .ToDictionary(g => g.Key.Item1, g => GetCalendarDelegateGrantorByAccessorId(g.Key.Item1));
         }
     }

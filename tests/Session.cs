@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using Act.Framework;
 using Act.Framework.CalendarDelegates;
-using Act.Framework.Contacts;
 using Act.Framework.Users;
 using Act.Shared;
 using Act.UI;
@@ -31,10 +30,10 @@ namespace ZenviLia.Tests
 
         public Session()
         {
-            Me = AddUser("jsmith");
-            Full = AddUser("mlopez");
-            ReadOnly = AddUser("kchen");
-            NoGrant = AddUser("rpatel");
+            Me = Framework.AddUser("jsmith", "jsmith");
+            Full = Framework.AddUser("mlopez", "mlopez");
+            ReadOnly = Framework.AddUser("kchen", "kchen");
+            NoGrant = Framework.AddUser("rpatel", "rpatel");
             Framework.CalendarDelegates.Grant(Full.ID, Me.ID, CalendarAccessLevel.Full);
             Framework.CalendarDelegates.Grant(ReadOnly.ID, Me.ID, CalendarAccessLevel.ReadOnly);
             foreach (string subject in new[] { "Call", "Quote", "Visit" })
@@ -42,16 +41,6 @@ namespace ZenviLia.Tests
             App = new ActApplication(Framework);
             Plugin.OnLoad(App);
             App.Show();
-        }
-
-        public User AddUser(string logOn)
-        {
-            Contact contact = new Contact(logOn);
-            User user = new User(logOn, contact.ID);
-            Framework.Contacts.Add(contact);
-            Framework.Users.Add(user);
-            Framework.CalendarDelegates.Add(new CalendarDelegateGrantor(user.ID, contact.ID));
-            return user;
         }
 
         public CalendarDelegateGrantor Record(User user)
