@@ -162,10 +162,11 @@ namespace ZenviLia
 				e.Graphics.FillRectangle( SystemBrushes.MenuBar, e.Bounds );
 				//Now draw the box which shows its selected
 				e.Graphics.DrawRectangle(p, p_r);
+				p.Dispose();
 			}
 			else
 			{	
-				Brush back = new Pen(Color.White).Brush;
+				Brush back = new SolidBrush(Color.White);
 				// With the icon at X+2 and 16 wide, an offset of 23 leaves a 5 pixel gap before
 				// the white text background starts.
 				int Ialign = 23;
@@ -173,15 +174,20 @@ namespace ZenviLia
 				Rectangle rc_back = new Rectangle(e.Bounds.X + Ialign, e.Bounds.Y, e.Bounds.Width - Ialign, e.Bounds.Height);
 				e.Graphics.FillRectangle( SystemBrushes.MenuBar, e.Bounds );
 				e.Graphics.FillRectangle( back, rc_back );
+				back.Dispose();
 			}
 
 			//Here draw the icon and the text
-			e.Graphics.DrawImage(Resources.reassign.ToBitmap(), rc);
+			using (Icon icon = Resources.reassign)
+			using (Bitmap iconBitmap = icon.ToBitmap())
+				e.Graphics.DrawImage(iconBitmap, rc);
 			// Text begins 29 pixels from the left (16 for the icon plus 13) and is centred
 			// vertically; for example a 22 pixel row and 14 pixel font give a 4 pixel top offset.
 			e.Graphics.DrawString(mi.Text, font, b,
 				e.Bounds.Left + 16 + 13,
 				e.Bounds.Top + ((e.Bounds.Height - font.Height)/2), s_);
+			b.Dispose();
+			s_.Dispose();
 		}
 
 		//need for OnDraw owner drawing of the menu item
@@ -192,10 +198,10 @@ namespace ZenviLia
 			
 			Font f = SystemInformation.MenuFont;
 			StringFormat s = new StringFormat();
-			// Text is measured with a 1000 pixel width limit and rounded up, so the item is never
-			// narrower than its text.
+			// Text is measured with a 1000 pixel width limit and rounded up; OnDraw starts the text
+			// 29 pixels in, so the width leaves room for that too.
 			SizeF size = e.Graphics.MeasureString(mi.Text, f, 1000, s);
-			e.ItemWidth = (int)Math.Ceiling(size.Width);
+			e.ItemWidth = (int)Math.Ceiling(size.Width) + 16 + 13;
 			e.ItemHeight = (int)Math.Ceiling(size.Height);
 		}
 

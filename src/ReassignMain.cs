@@ -144,9 +144,8 @@ namespace ZenviLia
 
 				m.DrawItem += new DrawItemEventHandler(DisplayMenuText);
 
-				// An empty menu makes this indexer throw, and the catch below then leaves the menu
-				// unchanged.
-				MenuItem firstItem = oContextMenu.MenuItems[0];
+				// An empty menu has no first item; the new item is still added.
+				MenuItem firstItem = oContextMenu.MenuItems.Count > 0 ? oContextMenu.MenuItems[0] : null;
 
 				// The first loop returns on a match, so this loop always runs to the end and
 				// intIndex equals Count. With 5 items the new item is inserted at index 5, the
@@ -199,10 +198,11 @@ namespace ZenviLia
                     w.Bounds.Height - 1);
                 w.Graphics.FillRectangle(SystemBrushes.MenuBar, w.Bounds);
                 w.Graphics.DrawRectangle(highlightPen, borderRect);
+                highlightPen.Dispose();
             }
             else
             {
-                Brush textBrush = new Pen(Color.White).Brush;
+                Brush textBrush = new SolidBrush(Color.White);
 
                 // The left 23 px stay in the menu bar colour as an icon column, and the rest of
                 // the row is filled white.
@@ -212,9 +212,12 @@ namespace ZenviLia
                     w.Bounds.Y, w.Bounds.Width - iconSize, w.Bounds.Height);
                 w.Graphics.FillRectangle(SystemBrushes.MenuBar, w.Bounds);
                 w.Graphics.FillRectangle(textBrush, iconRect);
+                textBrush.Dispose();
             }
 
-            w.Graphics.DrawImage(IconResources.IconCatalog.GetIcon().ToBitmap(), rect);
+            using (Icon icon = IconResources.IconCatalog.GetIcon())
+            using (Bitmap iconBitmap = icon.ToBitmap())
+                w.Graphics.DrawImage(iconBitmap, rect);
 
             // The text starts 29 px from the left (16 for the icon plus a 13 px gap) and is
             // centred vertically. For example, a 22 px row with a 16 px font gives a 3 px top
@@ -222,6 +225,8 @@ namespace ZenviLia
             w.Graphics.DrawString(item.Text, menuFont, disabledBrush,
                 (float)(w.Bounds.Left + 16 + 13), w.Bounds.Top +
                 (w.Bounds.Height - menuFont.Height) / 2, strStringFormat);
+            disabledBrush.Dispose();
+            strStringFormat.Dispose();
         }
 
 		 [MethodImpl(MethodImplOptions.NoInlining)]
@@ -259,12 +264,13 @@ namespace ZenviLia
 			if (IsMenuControlPresent(toolStripControlName))
 			{
 				// The command is revoked before its control is detached from its parent under the
-				// mnuEdit bar.
+				// mnuEdit bar. A name with no dot names no parent, so only its command is revoked.
 				m_objAct.RevokeCommand(toolStripControlName);
 
 				ToolsBarButton = m_objAct.Explorer.CommandBarCollection["mnuEdit"].ControlCollection[toolStripControlName];
 
-				m_objAct.Explorer.CommandBarCollection["mnuEdit"].ControlCollection[strStripLeft(toolStripControlName)].RemoveSubItem(ToolsBarButton);
+				if (toolStripControlName.Contains("."))
+					m_objAct.Explorer.CommandBarCollection["mnuEdit"].ControlCollection[strStripLeft(toolStripControlName)].RemoveSubItem(ToolsBarButton);
 			}
 		}
 

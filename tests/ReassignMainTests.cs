@@ -76,6 +76,7 @@ namespace ZenviLia.Tests
             using (Session s = new Session())
             {
                 s.App.Explorer.CommandBarCollection["mnuEdit"].ControlCollection.Add(new CommandBarControl("mnuEdit.Copy"));
+                s.App.Explorer.CommandBarCollection["mnuEdit"].ControlCollection.Add(new CommandBarControl("mnuReassignTrainings"));
                 s.Start();
                 s.App.Logoff();
                 s.Plugin.OnUnLoad();
