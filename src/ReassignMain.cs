@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using Act.UI;
 using Act.UI.Core;
-using System.Runtime.CompilerServices;
 using SPT.Localization;
 
 namespace ZenviLia
@@ -15,7 +14,6 @@ namespace ZenviLia
 
         private List<int> intNumbers = new List<int>();
 
-		 [MethodImpl(MethodImplOptions.NoInlining)]
 		public void OnLoad(ActApplication actApp)
         {
 			m_objAct = actApp;
@@ -24,14 +22,12 @@ namespace ZenviLia
             m_objAct.BeforeLogoff += new System.EventHandler(this.m_objAct_BeforeLogoff);
         }
 
-		 [MethodImpl(MethodImplOptions.NoInlining)]
 		private void m_objAct_BeforeLogoff(object o, EventArgs w)
         {
 			RemoveMenuItem("mnuReassignTrainings");
 			RemoveMenuItem("tbbReassignTrainings");
         }
 		
-		 [MethodImpl(MethodImplOptions.NoInlining)]
 		private void m_objAct_AfterLogon(object o, EventArgs w)
         {
             try
@@ -51,7 +47,6 @@ namespace ZenviLia
             }
         }
 
-		 [MethodImpl(MethodImplOptions.NoInlining)]
         private void modifyContextMenu(object o, EventArgs w)
         {
             if (m_objAct.CurrentViewName.Equals("ViewTaskList"))
@@ -97,7 +92,6 @@ namespace ZenviLia
             }
         }
 
-		 [MethodImpl(MethodImplOptions.NoInlining)]
         private void modifyMenuClickCurrentView(object o, EventArgs w)
         {
             // Passing true plus the application opens the dialog for the current session. It is
@@ -116,7 +110,6 @@ namespace ZenviLia
 			}
         }
 
-		 [MethodImpl(MethodImplOptions.NoInlining)]
 		private void AddMenuFullFeature(ContextMenu oContextMenu, string sText, System.EventHandler cls)
         {
 			try
@@ -164,7 +157,6 @@ namespace ZenviLia
 			}
         }
 
-		 [MethodImpl(MethodImplOptions.NoInlining)]
 		private void DisplayMenuText(object o, DrawItemEventArgs w)
         {
             MenuItem item = (MenuItem)o;
@@ -229,7 +221,6 @@ namespace ZenviLia
             strStringFormat.Dispose();
         }
 
-		 [MethodImpl(MethodImplOptions.NoInlining)]
         private void MeasureTheMenuItem(object o, MeasureItemEventArgs w)
         {
             MenuItem item = (MenuItem)o;
@@ -255,7 +246,6 @@ namespace ZenviLia
 			return fileNameAndPath.Substring(0, fileNameAndPath.LastIndexOf("."));
 		}
 
-		 [MethodImpl(MethodImplOptions.NoInlining)]
 	private void RemoveMenuItem(string toolStripControlName)
 		{
 			CommandBarControl ToolsBarButton = null;
@@ -274,13 +264,11 @@ namespace ZenviLia
 			}
 		}
 
-		 [MethodImpl(MethodImplOptions.NoInlining)]
 		private bool IsMenuControlPresent(string toolStripControlName)
 		{
 			return m_objAct.Explorer.CommandBarCollection["mnuEdit"].ControlCollection[toolStripControlName] != null;
 		}
 
-		 [MethodImpl(MethodImplOptions.NoInlining)]
 		public void OnUnLoad()
         {
             //\\when the dll file is removed from the project.. we need to remove the menu items 
