@@ -12,7 +12,7 @@ namespace ZenviLia
     {
         private ActApplication m_objAct;
 
-        private List<int> intNumbers = new List<int>();
+        private List<int> menuAddedFlags = new List<int>();
 
 		public void OnLoad(ActApplication actApp)
         {
@@ -34,7 +34,7 @@ namespace ZenviLia
             {
                 // A fresh list on each logon clears the added marker, so the item can be added
                 // again for the new session.
-                intNumbers = new List<int>();
+                menuAddedFlags = new List<int>();
 				// Detach before attaching so that repeated logons never leave two copies of the
 				// handler on CurrentViewChanged.
 				m_objAct.CurrentViewChanged -= new System.EventHandler(this.modifyContextMenu);
@@ -55,9 +55,9 @@ namespace ZenviLia
                 {
                     try
                     {
-                        // The value 1 in intNumbers marks that the reassign item was added this
-                        // session, which skips the menu scan on later view changes.
-                        if (intNumbers.Contains(1))
+                        // The value 1 in menuAddedFlags marks that the reassign item was added
+                        // this session, which skips the menu scan on later view changes.
+                        if (menuAddedFlags.Contains(1))
                         {
                             return;
                         }
@@ -77,7 +77,7 @@ namespace ZenviLia
                         AddMenuFullFeature(taskView.Grid.ContextMenu,
                                     Strings.ReassignActivities,
                             new System.EventHandler(this.modifyMenuClickCurrentView));
-                        intNumbers.Add(1);
+                        menuAddedFlags.Add(1);
                     }
                     catch (Exception ex)
                     {
@@ -96,25 +96,25 @@ namespace ZenviLia
         {
             // Passing true plus the application opens the dialog for the current session. It is
             // disposed even if ShowDialog throws.
-            toUserform ss = new toUserform(m_objAct, true);
+            toUserform form = new toUserform(m_objAct, true);
 			try
 			{
-				ss.ShowDialog();
+				form.ShowDialog();
 			}
 			finally
 			{
-				if (ss != null)
+				if (form != null)
 				{
-					ss.Dispose();
+					form.Dispose();
 				}
 			}
         }
 
-		private void AddMenuFullFeature(ContextMenu oContextMenu, string sText, System.EventHandler cls)
+		private void AddMenuFullFeature(ContextMenu oContextMenu, string sText, System.EventHandler clickHandler)
         {
 			try
 			{
-				MenuItem m = default(MenuItem);
+				MenuItem menuItem = default(MenuItem);
 				int intIndex = 0;
 
 				for (intIndex = 0; intIndex <= Convert.ToInt32(oContextMenu.MenuItems.Count) - 1; intIndex++)
@@ -123,19 +123,19 @@ namespace ZenviLia
 					if ((oContextMenu.MenuItems[intIndex].Text) == sText)
 						return;
 				}
-				m = new MenuItem();
+				menuItem = new MenuItem();
 
 				// Owner drawing means MeasureItem and DrawItem must both be attached, or the item
 				// has no size or appearance.
-				m.OwnerDraw = true;
+				menuItem.OwnerDraw = true;
 
-				m.Text = sText;
+				menuItem.Text = sText;
 
-				m.Click += cls;
+				menuItem.Click += clickHandler;
 
-				m.MeasureItem += new MeasureItemEventHandler(MeasureTheMenuItem);
+				menuItem.MeasureItem += new MeasureItemEventHandler(MeasureTheMenuItem);
 
-				m.DrawItem += new DrawItemEventHandler(DisplayMenuText);
+				menuItem.DrawItem += new DrawItemEventHandler(DisplayMenuText);
 
 				// An empty menu has no first item; the new item is still added.
 				MenuItem firstItem = oContextMenu.MenuItems.Count > 0 ? oContextMenu.MenuItems[0] : null;
@@ -149,7 +149,7 @@ namespace ZenviLia
 						break;
 				}
 
-				oContextMenu.MenuItems.Add(intIndex, m);
+				oContextMenu.MenuItems.Add(intIndex, menuItem);
 			}
 			catch (Exception)
 			{
@@ -163,14 +163,14 @@ namespace ZenviLia
 
             Font menuFont = System.Windows.Forms.SystemInformation.MenuFont;
 
-            SolidBrush disabledBrush;
+            SolidBrush textBrush;
             if (item.Enabled == false)
             {
-                disabledBrush = new SolidBrush(SystemColors.GrayText);
+                textBrush = new SolidBrush(SystemColors.GrayText);
             }
             else
             {
-                disabledBrush = new SolidBrush(SystemColors.MenuText);
+                textBrush = new SolidBrush(SystemColors.MenuText);
             }
 
             StringFormat strStringFormat = new StringFormat();
@@ -194,17 +194,17 @@ namespace ZenviLia
             }
             else
             {
-                Brush textBrush = new SolidBrush(Color.White);
+                Brush backgroundBrush = new SolidBrush(Color.White);
 
                 // The left 23 px stay in the menu bar colour as an icon column, and the rest of
                 // the row is filled white.
-                int iconSize = 23;
+                int iconColumnWidth = 23;
 
-                Rectangle iconRect = new Rectangle(w.Bounds.X + iconSize,
-                    w.Bounds.Y, w.Bounds.Width - iconSize, w.Bounds.Height);
+                Rectangle backgroundRect = new Rectangle(w.Bounds.X + iconColumnWidth,
+                    w.Bounds.Y, w.Bounds.Width - iconColumnWidth, w.Bounds.Height);
                 w.Graphics.FillRectangle(SystemBrushes.MenuBar, w.Bounds);
-                w.Graphics.FillRectangle(textBrush, iconRect);
-                textBrush.Dispose();
+                w.Graphics.FillRectangle(backgroundBrush, backgroundRect);
+                backgroundBrush.Dispose();
             }
 
             using (Icon icon = IconResources.IconCatalog.GetIcon())
@@ -214,10 +214,10 @@ namespace ZenviLia
             // The text starts 29 px from the left (16 for the icon plus a 13 px gap) and is
             // centred vertically. For example, a 22 px row with a 16 px font gives a 3 px top
             // offset.
-            w.Graphics.DrawString(item.Text, menuFont, disabledBrush,
+            w.Graphics.DrawString(item.Text, menuFont, textBrush,
                 (float)(w.Bounds.Left + 16 + 13), w.Bounds.Top +
                 (w.Bounds.Height - menuFont.Height) / 2, strStringFormat);
-            disabledBrush.Dispose();
+            textBrush.Dispose();
             strStringFormat.Dispose();
         }
 
@@ -239,34 +239,34 @@ namespace ZenviLia
 			w.ItemWidth = (int)(Math.Ceiling(size.Width)) + 16 + 13;
 		}
 
-		private string strStripLeft(string fileNameAndPath)
+		private string strStripLeft(string controlName)
 		{
 			// The part before the last dot names the parent control, so "a.b" gives "a". The name
 			// must contain a dot.
-			return fileNameAndPath.Substring(0, fileNameAndPath.LastIndexOf("."));
+			return controlName.Substring(0, controlName.LastIndexOf("."));
 		}
 
-	private void RemoveMenuItem(string toolStripControlName)
+	private void RemoveMenuItem(string controlName)
 		{
-			CommandBarControl ToolsBarButton = null;
+			CommandBarControl menuControl = null;
 			// If the name is absent from mnuEdit, nothing is done, so repeated removal on logoff
 			// and unload is harmless.
-			if (IsMenuControlPresent(toolStripControlName))
+			if (IsMenuControlPresent(controlName))
 			{
 				// The command is revoked before its control is detached from its parent under the
 				// mnuEdit bar. A name with no dot names no parent, so only its command is revoked.
-				m_objAct.RevokeCommand(toolStripControlName);
+				m_objAct.RevokeCommand(controlName);
 
-				ToolsBarButton = m_objAct.Explorer.CommandBarCollection["mnuEdit"].ControlCollection[toolStripControlName];
+				menuControl = m_objAct.Explorer.CommandBarCollection["mnuEdit"].ControlCollection[controlName];
 
-				if (toolStripControlName.Contains("."))
-					m_objAct.Explorer.CommandBarCollection["mnuEdit"].ControlCollection[strStripLeft(toolStripControlName)].RemoveSubItem(ToolsBarButton);
+				if (controlName.Contains("."))
+					m_objAct.Explorer.CommandBarCollection["mnuEdit"].ControlCollection[strStripLeft(controlName)].RemoveSubItem(menuControl);
 			}
 		}
 
-		private bool IsMenuControlPresent(string toolStripControlName)
+		private bool IsMenuControlPresent(string controlName)
 		{
-			return m_objAct.Explorer.CommandBarCollection["mnuEdit"].ControlCollection[toolStripControlName] != null;
+			return m_objAct.Explorer.CommandBarCollection["mnuEdit"].ControlCollection[controlName] != null;
 		}
 
 		public void OnUnLoad()
