@@ -86,8 +86,7 @@ namespace ZenviLia
                 }
                 catch (Exception ex)
                 {
-                    string strError = ex.Message;
-                    MessageBox.Show("Exception:" + strError);
+                    MessageBox.Show("Exception:" + ex.Message);
                 }
             }
         }
@@ -96,17 +95,9 @@ namespace ZenviLia
         {
             // Passing true plus the application opens the dialog for the current session. It is
             // disposed even if ShowDialog throws.
-            toUserform form = new toUserform(m_objAct, true);
-			try
+            using (toUserform form = new toUserform(m_objAct, true))
 			{
 				form.ShowDialog();
-			}
-			finally
-			{
-				if (form != null)
-				{
-					form.Dispose();
-				}
 			}
         }
 
@@ -114,16 +105,15 @@ namespace ZenviLia
         {
 			try
 			{
-				MenuItem menuItem = default(MenuItem);
 				int intIndex = 0;
 
-				for (intIndex = 0; intIndex <= Convert.ToInt32(oContextMenu.MenuItems.Count) - 1; intIndex++)
+				for (intIndex = 0; intIndex <= oContextMenu.MenuItems.Count - 1; intIndex++)
 				{
 					//We will not create a context menu item if same name item is existing.
 					if ((oContextMenu.MenuItems[intIndex].Text) == sText)
 						return;
 				}
-				menuItem = new MenuItem();
+				MenuItem menuItem = new MenuItem();
 
 				// Owner drawing means MeasureItem and DrawItem must both be attached, or the item
 				// has no size or appearance.
@@ -137,13 +127,10 @@ namespace ZenviLia
 
 				menuItem.DrawItem += new DrawItemEventHandler(DisplayMenuText);
 
-				// An empty menu has no first item; the new item is still added.
-				MenuItem firstItem = oContextMenu.MenuItems.Count > 0 ? oContextMenu.MenuItems[0] : null;
-
 				// The first loop returns on a match, so this loop always runs to the end and
 				// intIndex equals Count. With 5 items the new item is inserted at index 5, the
 				// bottom of the menu.
-				for (intIndex = 0; intIndex <= Convert.ToInt32(oContextMenu.MenuItems.Count) - 1; intIndex++)
+				for (intIndex = 0; intIndex <= oContextMenu.MenuItems.Count - 1; intIndex++)
 				{
 					if ((oContextMenu.MenuItems[intIndex].Text) == sText)
 						break;
@@ -215,7 +202,7 @@ namespace ZenviLia
             // centred vertically. For example, a 22 px row with a 16 px font gives a 3 px top
             // offset.
             w.Graphics.DrawString(item.Text, menuFont, textBrush,
-                (float)(w.Bounds.Left + 16 + 13), w.Bounds.Top +
+                w.Bounds.Left + 16 + 13, w.Bounds.Top +
                 (w.Bounds.Height - menuFont.Height) / 2, strStringFormat);
             textBrush.Dispose();
             strStringFormat.Dispose();
