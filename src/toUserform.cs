@@ -63,7 +63,7 @@ namespace ZenviLia
                     GetCalendarDelegateGrantorByAccessorId(_actApp.ActFramework.CurrentUser.ID); //the user logged in
                 // Select is deferred, so each Contains call below enumerates the returned grantors
                 // again.
-                IEnumerable<Guid> alsoIChoose = _actApp.ActFramework.
+                IEnumerable<Guid> fullAccessGrantorIds = _actApp.ActFramework.
                     CalendarDelegates.
                     GetCalendarDelegateGrantorsByGrantor(CalendarAccessLevel.Full, true,
                         actingUser).Select(x => x.Key);
@@ -81,7 +81,7 @@ namespace ZenviLia
                 _filteredUsers = (User[])_uManager.ActiveUsers;
                 foreach (User u in _users)
                 {
-                    if (alsoIChoose.Contains(u.ID))
+                    if (fullAccessGrantorIds.Contains(u.ID))
                     {
                         fromCB.Items.Add(u.UserLogOn);
                         toCB.Items.Add(u.UserLogOn);
@@ -118,7 +118,7 @@ namespace ZenviLia
 
         }
 
-        private void UserCB_Selected(Object o, EventArgs w)
+        private void toCB_Selected(Object o, EventArgs w)
         {
 
         }
@@ -138,13 +138,13 @@ namespace ZenviLia
             string fromu = fromCB.SelectedItem.ToString();
             string to = toCB.SelectedItem.ToString();
             _uManager.GetUser(fromu);
-            Guid k = (_uManager.GetUser(to).ID);
+            Guid toUserId = _uManager.GetUser(to).ID;
             try
             {
                 // This grantor record for the chosen target user becomes the new organizer of
                 // every selected activity.
-                CalendarDelegateGrantor x = (CalendarDelegateGrantor)_actApp.ActFramework.CalendarDelegates.
-                    GetCalendarDelegateGrantorByAccessorId(k);
+                CalendarDelegateGrantor newOrganizer = (CalendarDelegateGrantor)_actApp.ActFramework.CalendarDelegates.
+                    GetCalendarDelegateGrantorByAccessorId(toUserId);
                 List<Activity> activitiesList = findSelected();
                 // The list is empty when the current view is not the activities view, when no grid
                 // was found or when no rows are selected.
@@ -156,13 +156,13 @@ namespace ZenviLia
                 }
                 foreach (Activity act in activitiesList)
                 {
-                    ContactList can = _actApp.ActFramework.Contacts.GetContactsByID(null, new Guid[] { act.Organizer.ContactId });
-                    User newUser = _actApp.ActFramework.Users.GetUser(can[0]);
+                    ContactList organizerContacts = _actApp.ActFramework.Contacts.GetContactsByID(null, new Guid[] { act.Organizer.ContactId });
+                    _actApp.ActFramework.Users.GetUser(organizerContacts[0]);
                     // Multiplying before dividing keeps integer precision. With Maximum 100 and 4
                     // activities the bar shows 0, 25, 50 and 75; the value is taken before the
                     // update, so it never reaches Maximum.
                     int i = index * progressBar.Maximum / activitiesList.Count;
-                    act.Organizer = x;
+                    act.Organizer = newOrganizer;
                     act.Update();
                     progressBar.Value = i;
                     index++;
@@ -317,7 +317,7 @@ namespace ZenviLia
             this.toCB.Name = "";
             this.toCB.Size = new System.Drawing.Size(226, 21);
             this.toCB.TabIndex = 4;
-            this.toCB.SelectedIndexChanged += new System.EventHandler(this.UserCB_Selected);
+            this.toCB.SelectedIndexChanged += new System.EventHandler(this.toCB_Selected);
             this.toLabel.AutoSize = true;
             this.toLabel.Location = new System.Drawing.Point(25, 42);
             this.toLabel.Name = "";
