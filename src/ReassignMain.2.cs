@@ -70,7 +70,7 @@ namespace ZenviLia
                         {
                             if (taskView.Grid.ContextMenu.MenuItems[i].Text.Equals(newText)) return;
                         }
-                        AddMenuItem(taskView.Grid.ContextMenu, newText, new EventHandler(ReassignActivties));
+                        AddMenuItem(taskView.Grid.ContextMenu, newText, new EventHandler(ReassignActivities));
                         UserIDcol.Add(1);	//just for a flag	
                     }
                     catch (Exception ex)
@@ -86,7 +86,7 @@ namespace ZenviLia
             }
 		}
 
-		private void ReassignActivties(object o, EventArgs e)
+		private void ReassignActivities(object o, EventArgs e)
 		{
 			using (toUserform form = new toUserform(currentApp, true))
 			{
